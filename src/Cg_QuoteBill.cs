@@ -363,6 +363,10 @@ namespace ZENLEREX.Client.Cg
 			//数据有效性检查
 			if(!BillDataValidity())
 				return;
+			ZENLEREX.Win.UserControl.GridInput _GridInput=(ZENLEREX.Win.UserControl.GridInput)this.FindControl(this.GridInputName);
+			for(int iRow=_GridInput.Rows.Fixed;iRow<_GridInput.AvailabilityDataRows+_GridInput.Rows.Fixed;iRow++)
+				if(!JudgeGridRowCol(_GridInput,iRow))
+					return;
 
 			#region 验证询价单的报价状态
 

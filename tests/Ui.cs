@@ -95,12 +95,27 @@ static class Ui
 		Click(List, "RefreshButton");
 	}
 
+	/// <summary>Opens quote Row of the full list in the bill (Browse); the next steps run in the bill.</summary>
+	public static void Open(Form List, int Row)
+	{
+		ListAll(List);
+		Get<GridInput>(List, "gridQuery1").Select(Row, 2);
+		Click(List, "BrowseButton");
+	}
+
+	/// <summary>The server's answer (null on failure), e.g. Server("Cg_QuoteBill_QueryOne", "QuoteMainID", "1").</summary>
+	public static System.Data.DataSet Server(string Operation, params string[] Condition)
+	{
+		System.Data.DataSet Result = null;
+		return CommonFunction.ServerOperation(Operation, new ConsultQueryParameter(Condition), null, ref Result) ? Result : null;
+	}
+
 	/// <summary>A click on the toolbar button with this Tag.</summary>
 	public static void Click(Form Form, string Tag)
 	{
 		ToolBar Bar = Get<ToolBar>(Form, "toolBarBase");
 		foreach (ToolBarButton Button in Bar.Buttons)
-			if (Tag.Equals(Button.Tag))
+			if (Tag.Equals(Button.Tag) && Button.Enabled)
 				Call(Bar, "OnButtonClick", new ToolBarButtonClickEventArgs(Button));
 	}
 
@@ -142,7 +157,7 @@ static class Ui
 	{
 		Grid.Focus();
 		Grid.Select(Row, Grid.Cols[Column].Index);
-		Call(Grid, "OnKeyPress", new KeyPressEventArgs(Value[0]));
+		Call(Grid, "OnKeyDown", new KeyEventArgs(System.Windows.Forms.Keys.F2));
 		Grid.Controls[Grid.Controls.Count - 1].Text = Value;
 		Assert.True(Grid.FinishEditing());
 	}
