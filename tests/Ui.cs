@@ -65,6 +65,12 @@ static class Ui
 		};
 		Next();
 		Main.ShowDialog();
+		// Keys that the forms sent themselves (SendKeys) and that are still on their way are let go here.
+		for (int i = 0; i < 10; i++)
+		{
+			System.Threading.Thread.Sleep(20);
+			Application.DoEvents();
+		}
 		if (Failure != null)
 			throw new Exception("step failed", Failure);
 		Assert.Empty(Answers);
