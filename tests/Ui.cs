@@ -158,6 +158,16 @@ static class Ui
 		Form.SelectNextControl(Input, true, true, true, true);
 	}
 
+	/// <summary>A mouse click on a grid cell (the button goes down on the cell, then Click).</summary>
+	public static void ClickCell(C1FlexGrid Grid, int Row, string Column)
+	{
+		BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+		int X = ((System.Drawing.Rectangle)typeof(C1FlexGrid).GetMethod("ColRect", Private).Invoke(Grid, new object[] { Grid.Cols[Column].Index })).X + 5;
+		int Y = (int)typeof(C1FlexGrid).GetMethod("RowY", Private).Invoke(Grid, new object[] { Row }) + 5;
+		Call(Grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, X, Y, 0));
+		Call(Grid, "OnClick", EventArgs.Empty);
+	}
+
 	/// <summary>A user typing Value into a grid cell.</summary>
 	public static void Cell(C1FlexGrid Grid, int Row, string Column, string Value)
 	{

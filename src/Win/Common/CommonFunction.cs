@@ -39,11 +39,11 @@ namespace ZENLEREX.Win.Common
 		}
 
 		/// <summary>
-		/// 金额：2 位小数
+		/// 金额：2 位小数（Math.Round 不补位，加 0.00 使其总是 2 位）
 		/// </summary>
 		public static decimal MoneyDeci(decimal Value)
 		{
-			return Math.Round(Value, 2, MidpointRounding.AwayFromZero);
+			return Math.Round(Value, 2, MidpointRounding.AwayFromZero) + 0.00m;
 		}
 
 		/// <summary>
