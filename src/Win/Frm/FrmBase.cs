@@ -123,9 +123,13 @@ namespace ZENLEREX.Win.Frm
 				Caption.Text = Style(Row, "Caption");
 				Caption.AutoSize = true;
 				Caption.Padding = new Padding(6, 6, 0, 0);
-				Caption.Visible = Input.Visible = Style(Row, "Visible") != "0";
-				InputPanel.Controls.Add(Caption);
-				InputPanel.Controls.Add(Input);
+				// Caption and input flow as one item.
+				FlowLayoutPanel Pair = new FlowLayoutPanel();
+				Pair.AutoSize = true;
+				Pair.Visible = Style(Row, "Visible") != "0";
+				Pair.Controls.Add(Caption);
+				Pair.Controls.Add(Input);
+				InputPanel.Controls.Add(Pair);
 			}
 			foreach (DataRow Row in InputStyles.Tables["Column"].Rows)
 			{
@@ -175,9 +179,8 @@ namespace ZENLEREX.Win.Frm
 			get
 			{
 				ArrayList List = new ArrayList();
-				foreach (Control Input in InputPanel.Controls)
-					if (Input.Tag is DataRow)
-						List.Add(Input);
+				foreach (Control Pair in InputPanel.Controls)
+					List.Add(Pair.Controls[1]);
 				return List;
 			}
 		}

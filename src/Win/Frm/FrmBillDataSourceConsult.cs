@@ -36,7 +36,7 @@ namespace ZENLEREX.Win.Frm
 			AllSelectButton.Click += delegate { SelectAll(true); };
 			AllClearButton.Click += delegate { SelectAll(false); };
 			CancelOperationButton.Click += delegate { Close(); };
-			StartPosition = FormStartPosition.CenterParent;
+			StartPosition = FormStartPosition.CenterScreen;
 			Text = "引用";
 		}
 

@@ -15,7 +15,7 @@ namespace ZENLEREX.Win.Frm
 		{
 			OkButton = CreateButton("确定");
 			DefaultButton = CreateButton("默认");
-			StartPosition = FormStartPosition.CenterParent;
+			StartPosition = FormStartPosition.CenterScreen;
 			Text = "查询条件";
 		}
 
