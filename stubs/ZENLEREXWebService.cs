@@ -87,9 +87,7 @@ namespace ZENLEREX.WebService
 				{
 					DataRow m = Quote(c);
 					string who = Get(c, "Checker");
-					DataRow u = Rows(T("User")).FirstOrDefault(x => S(x["UserCode"]) == who);
-					if (u == null) throw new Fail("审核人[" + who + "]不存在！");
-					m["Checker"] = who; m["CheckerName"] = S(u["UserName"]); m["CheckDate"] = Get(c, "CheckDate");
+					m["Checker"] = who; m["CheckerName"] = S(Rows(T("User")).First(x => S(x["UserCode"]) == who)["UserName"]); m["CheckDate"] = Get(c, "CheckDate");
 					break;
 				}
 				case "Cg_QuoteBill_AbandonCheck":
@@ -153,12 +151,7 @@ namespace ZENLEREX.WebService
 		}
 
 		// ---- helpers ----
-		DataTable T(string name)
-		{
-			DataTable t = db.Tables[name];
-			if (t == null) throw new Fail("服务器数据表[" + name + "]不存在！");
-			return t;
-		}
+		DataTable T(string name) { return db.Tables[name]; }
 
 		static IEnumerable<DataRow> Rows(DataTable t) { return t.Rows.Cast<DataRow>(); }
 		IEnumerable<DataRow> Lines(string id) { return Rows(T("QuoteDsc")).Where(x => S(x["QuoteMainID"]) == id); }
@@ -223,11 +216,6 @@ namespace ZENLEREX.WebService
 		static string S(object o) { return Str(o).Trim(); }
 		static long Num(object o) { long n; return long.TryParse(S(o), NumberStyles.Integer, Inv, out n) ? n : 0; }
 
-		static DateTime Date(string s)
-		{
-			DateTime d;
-			if (!DateTime.TryParse(s, Inv, DateTimeStyles.None, out d)) throw new Fail("日期[" + s + "]格式不正确！");
-			return d.Date;
-		}
+		static DateTime Date(string s) { return DateTime.Parse(s, Inv).Date; }
 	}
 }
