@@ -21,17 +21,16 @@ public class ListTests
 			f =>
 			{
 				Assert.IsType<Cg_QuoteQc>(f);
-				Ui.Get<Control>(f, "StartDate").Text = "2026-11-01";
+				Ui.Get<Control>(f, "StartDate").Text = "2026-11-21";
 				Ui.Get<Control>(f, "EndDate").Text = "2026-11-30";
-				Ui.Get<Control>(f, "SupplierCode").Text = "S001";
 				Ui.Press(Ui.Get<Button>(f, "OkButton"));
 			},
 			f =>
 			{
+				// The seed quotes are dated 2026-11-20, 2026-11-25 and 2026-12-01.
 				Assert.Same(ListForm, f);
 				Assert.Equal(1, List(f).AvailabilityDataRows);
-				Assert.Equal("1", List(f)[1, "QuoteMainID"]);
-				Assert.Contains("S001", Ui.Text(f, "QueryCondition"));
+				Assert.Equal("2", List(f)[1, "QuoteMainID"]);
 				Assert.Contains("2026-11-30", Ui.Text(f, "QueryCondition"));
 				Ui.Press(f, Keys.Control | Keys.F);
 			},
@@ -39,6 +38,18 @@ public class ListTests
 			f =>
 			{
 				Assert.Equal(1, List(f).AvailabilityDataRows);
+				Assert.Contains("2026-11-21", Ui.Text(f, "QueryCondition"));
+				Ui.Press(f, Keys.Control | Keys.F);
+			},
+			f =>
+			{
+				Ui.Get<Control>(f, "SupplierCode").Text = "S001";
+				Ui.Press(Ui.Get<Button>(f, "OkButton"));
+			},
+			f =>
+			{
+				Assert.Equal(1, List(f).AvailabilityDataRows);
+				Assert.Equal("1", List(f)[1, "QuoteMainID"]);
 				Assert.Contains("S001", Ui.Text(f, "QueryCondition"));
 			});
 	}
@@ -174,6 +185,7 @@ public class ListTests
 			{
 				Assert.Contains("新增一张单据(F5)", Assert.Single(Ui.Messages));
 				Ui.Click(f, "ExitButton");
+				Assert.False(f.Visible);
 			});
 	}
 
