@@ -5,217 +5,290 @@ using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Cond = System.Collections.Generic.KeyValuePair<string, string>;
+using Condition = System.Collections.Generic.KeyValuePair<string, string>;
 
 namespace ZENLEREX.WebService
 {
 	public class ZENLEREXWebService
 	{
-		class Fail : Exception { public Fail(string m) : base(m) { } }
-		static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-		readonly DataSet db = new DataSet("ServerData");
+		class Fail : Exception
+		{
+			public Fail(string Message) : base(Message)
+			{
+			}
+		}
+
+		static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
+		readonly DataSet Database = new DataSet("ServerData");
 		// Operations answered by the generic equality filter (ObjectCode -> table); Quote also drops closed rows.
 		static readonly Dictionary<string, string> Generic = new Dictionary<string, string> { { "System_User", "User" }, { "System_UserRight", "UserRight" },
 			{ "System_Company", "Company" }, { "Cg_QuoteBill_ReferAskPriceQuery", "AskPriceDsc" }, { "Cg_QuoteBill_ValidateQuoteBill", "Quote" } };
 
 		public ZENLEREXWebService()
 		{
-			db.ReadXml(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerData.xml"));
+			Database.ReadXml(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServerData.xml"));
 		}
 
 		// The one entry point: true + answer tables, or false + table Exception(Message).
-		public bool Execute(DataSet query, ref DataSet result)
+		public bool Execute(DataSet QueryDataSet, ref DataSet ReturnDataSet)
 		{
 			try
 			{
-				result = Run(query);
+				ReturnDataSet = Run(QueryDataSet);
 				return true;
 			}
-			catch (Exception e)
+			catch (Exception Error)
 			{
-				var t = new DataTable("Exception");
-				t.Columns.Add("Message");
-				t.Rows.Add(e is Fail ? e.Message : "服务器处理出错：" + e.Message);
-				result = new DataSet();
-				result.Tables.Add(t);
+				var ExceptionTable = new DataTable("Exception");
+				ExceptionTable.Columns.Add("Message");
+				ExceptionTable.Rows.Add(Error is Fail ? Error.Message : "服务器处理出错：" + Error.Message);
+				ReturnDataSet = new DataSet();
+				ReturnDataSet.Tables.Add(ExceptionTable);
 				return false;
 			}
 		}
 
-		DataSet Run(DataSet q)
+		DataSet Run(DataSet QueryDataSet)
 		{
-			DataTable io = q.Tables["InOperation"];
-			DataRow op = io.Rows[0];
-			string code = S(op["ObjectCode"]);
-			List<Cond> c = Conditions(q);
-			var r = new DataSet();
-			string gt;
-			if (Generic.TryGetValue(code, out gt))
+			DataTable InOperation = QueryDataSet.Tables["InOperation"];
+			DataRow Operation = InOperation.Rows[0];
+			string ObjectCode = ToTrimmedText(Operation["ObjectCode"]);
+			List<Condition> QueryCondition = Conditions(QueryDataSet);
+			var ReturnDataSet = new DataSet();
+			string TableName;
+			if (Generic.TryGetValue(ObjectCode, out TableName))
 			{
-				DataTable t = T(gt);
-				Add(r, t, Filter(t, c).Where(x => gt != "Quote" || !S(x["Closed"]).Equals("true", StringComparison.OrdinalIgnoreCase)), "ReturnTable");
-				return r;
+				DataTable Table = ServerTable(TableName);
+				AddTable(ReturnDataSet, Table, Filter(Table, QueryCondition).Where(Row => TableName != "Quote" || !ToTrimmedText(Row["Closed"]).Equals("true", StringComparison.OrdinalIgnoreCase)), "ReturnTable");
+				return ReturnDataSet;
 			}
-			switch (code)
+			switch (ObjectCode)
 			{
-				case "System_GetBillIdCode": BillIdCode(r, c); break;
+				case "System_GetBillIdCode":
+					BillIdCode(ReturnDataSet, QueryCondition);
+					break;
 				case "Cg_QuoteList_ConditionQuery":
 				{
-					string sup = Get(c, "SupplierCode"), from = Get(c, "StartDate"), to = Get(c, "EndDate");
-					Add(r, T("Quote"), Rows(T("Quote")).Where(x => (sup == "" || S(x["SupplierCode"]) == sup)
-						&& (from == "" || Date(S(x["BillDate"])) >= Date(from)) && (to == "" || Date(S(x["BillDate"])) <= Date(to)))
-						.OrderBy(x => Num(x["QuoteMainID"])), "ReturnTable");
+					string SupplierCode = ConditionValue(QueryCondition, "SupplierCode");
+					string StartDate = ConditionValue(QueryCondition, "StartDate");
+					string EndDate = ConditionValue(QueryCondition, "EndDate");
+					AddTable(ReturnDataSet, ServerTable("Quote"), Rows(ServerTable("Quote")).Where(Row => (SupplierCode == "" || ToTrimmedText(Row["SupplierCode"]) == SupplierCode)
+						&& (StartDate == "" || ToDate(ToTrimmedText(Row["BillDate"])) >= ToDate(StartDate)) && (EndDate == "" || ToDate(ToTrimmedText(Row["BillDate"])) <= ToDate(EndDate)))
+						.OrderBy(Row => ToNumber(Row["QuoteMainID"])), "ReturnTable");
 					break;
 				}
 				case "Cg_QuoteBill_QueryOne":
 				{
-					DataRow m = Quote(c);
-					Add(r, m.Table, new[] { m }, "MainTable");
-					Add(r, T("QuoteDsc"), Lines(S(m["QuoteMainID"])).OrderBy(x => Num(x["QuoteDscID"])), "Grid");
+					DataRow Main = Quote(QueryCondition);
+					AddTable(ReturnDataSet, Main.Table, new[] { Main }, "MainTable");
+					AddTable(ReturnDataSet, ServerTable("QuoteDsc"), Lines(ToTrimmedText(Main["QuoteMainID"])).OrderBy(Row => ToNumber(Row["QuoteDscID"])), "Grid");
 					break;
 				}
-				case "Cg_QuoteBill_Insert": Save(q, false); break;
-				case "Cg_QuoteBill_Update": Save(q, true); break;
+				case "Cg_QuoteBill_Insert":
+					Save(QueryDataSet, false);
+					break;
+				case "Cg_QuoteBill_Update":
+					Save(QueryDataSet, true);
+					break;
 				case "Cg_QuoteBill_Delete":
 				{
-					DataRow m = Quote(c);
-					foreach (DataRow l in Lines(S(m["QuoteMainID"])).ToList()) T("QuoteDsc").Rows.Remove(l);
-					T("Quote").Rows.Remove(m);
+					DataRow Main = Quote(QueryCondition);
+					foreach (DataRow Line in Lines(ToTrimmedText(Main["QuoteMainID"])).ToList())
+						ServerTable("QuoteDsc").Rows.Remove(Line);
+					ServerTable("Quote").Rows.Remove(Main);
 					break;
 				}
 				case "Cg_QuoteBill_Check":
 				{
-					DataRow m = Quote(c);
-					string who = Get(c, "Checker");
-					m["Checker"] = who; m["CheckerName"] = S(Rows(T("User")).First(x => S(x["UserCode"]) == who)["UserName"]); m["CheckDate"] = Get(c, "CheckDate");
+					DataRow Main = Quote(QueryCondition);
+					string Checker = ConditionValue(QueryCondition, "Checker");
+					Main["Checker"] = Checker;
+					Main["CheckerName"] = ToTrimmedText(Rows(ServerTable("User")).First(Row => ToTrimmedText(Row["UserCode"]) == Checker)["UserName"]);
+					Main["CheckDate"] = ConditionValue(QueryCondition, "CheckDate");
 					break;
 				}
 				case "Cg_QuoteBill_AbandonCheck":
 				{
-					DataRow m = Quote(c);
-					m["Checker"] = m["CheckerName"] = m["CheckDate"] = "";
+					DataRow Main = Quote(QueryCondition);
+					Main["Checker"] = Main["CheckerName"] = Main["CheckDate"] = "";
 					break;
 				}
-				case "Cg_QuoteBill_CloseQuoteBill": Quote(c)["Closed"] = "true"; break;
-				case "ValidityCheck": Validity(r, S(op["JudgeCode"]), c); break;
-				default: throw new Fail("未知的操作对象[" + code + "]！");
+				case "Cg_QuoteBill_CloseQuoteBill":
+					Quote(QueryCondition)["Closed"] = "true";
+					break;
+				case "ValidityCheck":
+					Validity(ReturnDataSet, ToTrimmedText(Operation["JudgeCode"]), QueryCondition);
+					break;
+				default:
+					throw new Fail("未知的操作对象[" + ObjectCode + "]！");
 			}
-			return r;
+			return ReturnDataSet;
 		}
 
-		void BillIdCode(DataSet r, List<Cond> c)
+		void BillIdCode(DataSet ReturnDataSet, List<Condition> QueryCondition)
 		{
-			string nc = Get(c, "BillIdNumberCode");
-			DataRow b = Rows(T("BillNumber")).FirstOrDefault(x => S(x["BillIdNumberCode"]) == nc);
-			if (b == null) throw new Fail("单据编号代码[" + nc + "]未定义！");
-			string col = S(b["IdColumn"]);
-			long id = Rows(T(S(b["TableName"]))).Select(x => Num(x[col])).DefaultIfEmpty(0).Max() + 1;
-			var t = new DataTable("ReturnTable");
-			t.Columns.Add("BillId"); t.Columns.Add("BillCode");
-			t.Rows.Add(id.ToString(Inv), S(b["CodePrefix"]) + Date(Get(c, "BillDate")).ToString("yyyyMMdd", Inv) + id.ToString("0000", Inv));
-			r.Tables.Add(t);
+			string BillIdNumberCode = ConditionValue(QueryCondition, "BillIdNumberCode");
+			DataRow BillNumber = Rows(ServerTable("BillNumber")).FirstOrDefault(Row => ToTrimmedText(Row["BillIdNumberCode"]) == BillIdNumberCode);
+			if (BillNumber == null)
+				throw new Fail("单据编号代码[" + BillIdNumberCode + "]未定义！");
+			string IdColumn = ToTrimmedText(BillNumber["IdColumn"]);
+			long BillId = Rows(ServerTable(ToTrimmedText(BillNumber["TableName"]))).Select(Row => ToNumber(Row[IdColumn])).DefaultIfEmpty(0).Max() + 1;
+			var ReturnTable = new DataTable("ReturnTable");
+			ReturnTable.Columns.Add("BillId");
+			ReturnTable.Columns.Add("BillCode");
+			ReturnTable.Rows.Add(BillId.ToString(Invariant), ToTrimmedText(BillNumber["CodePrefix"]) + ToDate(ConditionValue(QueryCondition, "BillDate")).ToString("yyyyMMdd", Invariant) + BillId.ToString("0000", Invariant));
+			ReturnDataSet.Tables.Add(ReturnTable);
 		}
 
-		void Save(DataSet q, bool update)
+		void Save(DataSet QueryDataSet, bool Update)
 		{
-			DataRow src = q.Tables["MainTable"].Rows[0];
-			string id = S(src["QuoteMainID"]);
-			DataTable quote = T("Quote"), dsc = T("QuoteDsc");
-			DataRow m = Rows(quote).FirstOrDefault(x => S(x["QuoteMainID"]) == id);
-			if (update && m == null) throw new Fail("单据不存在或已被删除！");
-			if (!update && m != null) throw new Fail("单据[" + id + "]已存在，不能重复保存！");
-			if (m == null) { m = Blank(quote); m["Closed"] = "false"; quote.Rows.Add(m); }
-			Copy(src, m);
-			if (update) foreach (DataRow l in Lines(id).ToList()) dsc.Rows.Remove(l);
-			foreach (DataRow gr in q.Tables["Grid"].Rows)
+			DataRow Source = QueryDataSet.Tables["MainTable"].Rows[0];
+			string QuoteMainID = ToTrimmedText(Source["QuoteMainID"]);
+			DataTable QuoteTable = ServerTable("Quote");
+			DataTable QuoteDscTable = ServerTable("QuoteDsc");
+			DataRow Main = Rows(QuoteTable).FirstOrDefault(Row => ToTrimmedText(Row["QuoteMainID"]) == QuoteMainID);
+			if (Update && Main == null)
+				throw new Fail("单据不存在或已被删除！");
+			if (!Update && Main != null)
+				throw new Fail("单据[" + QuoteMainID + "]已存在，不能重复保存！");
+			if (Main == null)
 			{
-				DataRow l = Blank(dsc);
-				Copy(gr, l);
-				l["QuoteMainID"] = id;
-				l["QuoteDscID"] = (Rows(dsc).Select(x => Num(x["QuoteDscID"])).DefaultIfEmpty(0).Max() + 1).ToString(Inv);
-				dsc.Rows.Add(l);
+				Main = BlankRow(QuoteTable);
+				Main["Closed"] = "false";
+				QuoteTable.Rows.Add(Main);
+			}
+			CopyRow(Source, Main);
+			if (Update)
+				foreach (DataRow Line in Lines(QuoteMainID).ToList())
+					QuoteDscTable.Rows.Remove(Line);
+			foreach (DataRow GridRow in QueryDataSet.Tables["Grid"].Rows)
+			{
+				DataRow Line = BlankRow(QuoteDscTable);
+				CopyRow(GridRow, Line);
+				Line["QuoteMainID"] = QuoteMainID;
+				Line["QuoteDscID"] = (Rows(QuoteDscTable).Select(Row => ToNumber(Row["QuoteDscID"])).DefaultIfEmpty(0).Max() + 1).ToString(Invariant);
+				QuoteDscTable.Rows.Add(Line);
 			}
 		}
 
-		void Validity(DataSet r, string judge, List<Cond> c)
+		void Validity(DataSet ReturnDataSet, string JudgeCode, List<Condition> QueryCondition)
 		{
-			DataRow v = Rows(T("ValidityCheck")).FirstOrDefault(x => S(x["JudgeCode"]) == judge);
-			if (v == null) throw new Fail("校验代码[" + judge + "]未定义！");
-			string key = Get(c, "Code");
-			var cs = c.Where(x => x.Key != "Code").Concat(new[] { new Cond(S(v["KeyColumn"]), key) });
-			List<DataRow> hit = Filter(T(S(v["TableName"])), cs).ToList();
-			if (hit.Count == 0) throw new Fail("代码[" + key + "]不存在！");
-			Add(r, hit[0].Table, hit, "JudgeData");
-			DataTable ro = Copy(T("JudgeReturnObject"), Rows(T("JudgeReturnObject")).Where(x => S(x["JudgeCode"]) == judge), "x");
-			r.Tables.Add(ro.DefaultView.ToTable("System_JudgeReturnObject", false, "ObjectName", "DataField"));
+			DataRow Check = Rows(ServerTable("ValidityCheck")).FirstOrDefault(Row => ToTrimmedText(Row["JudgeCode"]) == JudgeCode);
+			if (Check == null)
+				throw new Fail("校验代码[" + JudgeCode + "]未定义！");
+			string Code = ConditionValue(QueryCondition, "Code");
+			var KeyConditions = QueryCondition.Where(Item => Item.Key != "Code").Concat(new[] { new Condition(ToTrimmedText(Check["KeyColumn"]), Code) });
+			List<DataRow> Found = Filter(ServerTable(ToTrimmedText(Check["TableName"])), KeyConditions).ToList();
+			if (Found.Count == 0)
+				throw new Fail("代码[" + Code + "]不存在！");
+			AddTable(ReturnDataSet, Found[0].Table, Found, "JudgeData");
+			DataTable ReturnObject = CopyTable(ServerTable("JudgeReturnObject"), Rows(ServerTable("JudgeReturnObject")).Where(Row => ToTrimmedText(Row["JudgeCode"]) == JudgeCode), "JudgeReturnObject");
+			ReturnDataSet.Tables.Add(ReturnObject.DefaultView.ToTable("System_JudgeReturnObject", false, "ObjectName", "DataField"));
 		}
 
 		// ---- helpers ----
-		DataTable T(string name) { return db.Tables[name]; }
-
-		static IEnumerable<DataRow> Rows(DataTable t) { return t.Rows.Cast<DataRow>(); }
-		IEnumerable<DataRow> Lines(string id) { return Rows(T("QuoteDsc")).Where(x => S(x["QuoteMainID"]) == id); }
-
-		DataRow Quote(List<Cond> c)
+		DataTable ServerTable(string TableName)
 		{
-			string id = Get(c, "QuoteMainID");
-			DataRow m = Rows(T("Quote")).FirstOrDefault(x => S(x["QuoteMainID"]) == id);
-			if (m == null) throw new Fail("单据不存在或已被删除！");
-			return m;
+			return Database.Tables[TableName];
 		}
 
-		// Generic equality filter: every condition naming a column of t must match.
-		static IEnumerable<DataRow> Filter(DataTable t, IEnumerable<Cond> c)
+		static IEnumerable<DataRow> Rows(DataTable Table)
 		{
-			var use = c.Where(x => t.Columns.Contains(x.Key)).ToList();
-			return Rows(t).Where(x => use.All(k => S(x[k.Key]) == k.Value));
+			return Table.Rows.Cast<DataRow>();
 		}
 
-		static List<Cond> Conditions(DataSet q)
+		IEnumerable<DataRow> Lines(string QuoteMainID)
 		{
-			return Rows(q.Tables["QueryCondition"]).Select(x => new Cond(S(x["Name"]), S(x["Value"]))).ToList();
+			return Rows(ServerTable("QuoteDsc")).Where(Row => ToTrimmedText(Row["QuoteMainID"]) == QuoteMainID);
 		}
 
-		static string Get(List<Cond> c, string name) { return c.Where(x => x.Key == name).Select(x => x.Value).FirstOrDefault() ?? ""; }
-
-		static void Add(DataSet r, DataTable shape, IEnumerable<DataRow> rows, string name) { r.Tables.Add(Copy(shape, rows, name)); }
-
-		static DataTable Copy(DataTable shape, IEnumerable<DataRow> rows, string name)
+		DataRow Quote(List<Condition> QueryCondition)
 		{
-			DataTable t = shape.Clone();
-			t.TableName = name;
-			foreach (DataRow x in rows) t.ImportRow(x);
-			return t;
+			string QuoteMainID = ConditionValue(QueryCondition, "QuoteMainID");
+			DataRow Main = Rows(ServerTable("Quote")).FirstOrDefault(Row => ToTrimmedText(Row["QuoteMainID"]) == QuoteMainID);
+			if (Main == null)
+				throw new Fail("单据不存在或已被删除！");
+			return Main;
 		}
 
-		static DataRow Blank(DataTable t)
+		// Generic equality filter: every condition naming a column of Table must match.
+		static IEnumerable<DataRow> Filter(DataTable Table, IEnumerable<Condition> QueryCondition)
 		{
-			DataRow x = t.NewRow();
-			foreach (DataColumn k in t.Columns) x[k] = "";
-			return x;
+			var Used = QueryCondition.Where(Item => Table.Columns.Contains(Item.Key)).ToList();
+			return Rows(Table).Where(Row => Used.All(Item => ToTrimmedText(Row[Item.Key]) == Item.Value));
 		}
 
-		// Copies every field of src into dst as a string, adding missing columns to dst's table first.
-		static void Copy(DataRow src, DataRow dst)
+		static List<Condition> Conditions(DataSet QueryDataSet)
 		{
-			foreach (DataColumn k in src.Table.Columns)
+			return Rows(QueryDataSet.Tables["QueryCondition"]).Select(Row => new Condition(ToTrimmedText(Row["Name"]), ToTrimmedText(Row["Value"]))).ToList();
+		}
+
+		static string ConditionValue(List<Condition> QueryCondition, string Name)
+		{
+			return QueryCondition.Where(Item => Item.Key == Name).Select(Item => Item.Value).FirstOrDefault() ?? "";
+		}
+
+		static void AddTable(DataSet ReturnDataSet, DataTable Shape, IEnumerable<DataRow> DataRows, string TableName)
+		{
+			ReturnDataSet.Tables.Add(CopyTable(Shape, DataRows, TableName));
+		}
+
+		static DataTable CopyTable(DataTable Shape, IEnumerable<DataRow> DataRows, string TableName)
+		{
+			DataTable Table = Shape.Clone();
+			Table.TableName = TableName;
+			foreach (DataRow Row in DataRows)
+				Table.ImportRow(Row);
+			return Table;
+		}
+
+		static DataRow BlankRow(DataTable Table)
+		{
+			DataRow Row = Table.NewRow();
+			foreach (DataColumn Column in Table.Columns)
+				Row[Column] = "";
+			return Row;
+		}
+
+		// Copies every field of Source into Target as a string, adding missing columns to Target's table first.
+		static void CopyRow(DataRow Source, DataRow Target)
+		{
+			foreach (DataColumn Column in Source.Table.Columns)
 			{
-				if (!dst.Table.Columns.Contains(k.ColumnName)) dst.Table.Columns.Add(k.ColumnName, typeof(string));
-				dst[k.ColumnName] = Str(src[k]);
+				if (!Target.Table.Columns.Contains(Column.ColumnName))
+					Target.Table.Columns.Add(Column.ColumnName, typeof(string));
+				Target[Column.ColumnName] = ToText(Source[Column]);
 			}
 		}
 
-		static string Str(object o)
+		static string ToText(object Value)
 		{
-			if (o == null || o is DBNull) return "";
-			if (o is bool) return (bool)o ? "true" : "false";
-			if (o is DateTime) { var d = (DateTime)o; return d.ToString(d.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss", Inv); }
-			return Convert.ToString(o, Inv);
+			if (Value == null || Value is DBNull)
+				return "";
+			if (Value is bool)
+				return (bool)Value ? "true" : "false";
+			if (Value is DateTime)
+			{
+				var Date = (DateTime)Value;
+				return Date.ToString(Date.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss", Invariant);
+			}
+			return Convert.ToString(Value, Invariant);
 		}
 
-		static string S(object o) { return Str(o).Trim(); }
-		static long Num(object o) { long n; return long.TryParse(S(o), NumberStyles.Integer, Inv, out n) ? n : 0; }
+		static string ToTrimmedText(object Value)
+		{
+			return ToText(Value).Trim();
+		}
 
-		static DateTime Date(string s) { return DateTime.Parse(s, Inv).Date; }
+		static long ToNumber(object Value)
+		{
+			long Number;
+			return long.TryParse(ToTrimmedText(Value), NumberStyles.Integer, Invariant, out Number) ? Number : 0;
+		}
+
+		static DateTime ToDate(string Value)
+		{
+			return DateTime.Parse(Value, Invariant).Date;
+		}
 	}
 }
