@@ -385,7 +385,8 @@ namespace ZENLEREX.Client.Cg
 					{
 						// Uses sQuoteMainID, which ValidateQuoteBill set just before, so these two
 						// calls must stay in this order.
-						this.CloseQuoteBillOperation();
+						if (!this.CloseQuoteBillOperation())
+							return;
 					}
 					else
 					{
@@ -641,7 +642,7 @@ namespace ZENLEREX.Client.Cg
 		#endregion
 
 		#region 针对报价明细进行修改操作
-		private void CloseQuoteBillOperation()
+		private bool CloseQuoteBillOperation()
 		{
 			//供应商对照码
 			string SupplierCode = this.FindControl("SupplierCode").Text.Trim();
@@ -669,7 +670,9 @@ namespace ZENLEREX.Client.Cg
 				MessageWindow.Show(ExceptionDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(),StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Error);
 				if(ExceptionDataSet!=null)
 					ExceptionDataSet.Dispose();
+				return false;
 			}
+			return true;
 		}
 
 		#endregion
@@ -866,6 +869,7 @@ namespace ZENLEREX.Client.Cg
 				//合计
 				_GridInput.SumOperation();
 			}
+			Win.Dispose();
 		}
 		#endregion
 
@@ -1232,10 +1236,11 @@ namespace ZENLEREX.Client.Cg
 					TempDouble_AssiQuantity = decimal.Parse(_GridInput[e.Row, "AssiQuantity"].ToString());
 
 				// A zero conversion rate or secondary quantity clears the whole line, but only
-				// when the unit is not floating. A floating unit goes on and keeps what it can.
+				// when the unit is not floating or there is no quantity to keep. A floating unit
+				// with a quantity goes on and keeps what it can.
 				if (TempDouble_ConverRate == 0 || TempDouble_AssiQuantity == 0)
 				{
-					if (!booTemp)
+					if (!booTemp || TempDouble_Quantity == 0)
 					{
 						_GridInput[e.Row, "Quantity"] = null;
 						_GridInput[e.Row, "AssiQuantity"] = null;
@@ -1292,8 +1297,7 @@ namespace ZENLEREX.Client.Cg
 			{
 				if (_GridInput[e.Row, "AssiUnitname"] == null || _GridInput[e.Row, "AssiUnitname"].ToString().Trim() == "")
 					_GridInput[e.Row, "AssiQuantity"] = null;
-
-				if (_GridInput[e.Row, "Quantity"] != null)
+				else if (_GridInput[e.Row, "Quantity"] != null)
 					TempDouble_Quantity = decimal.Parse(_GridInput[e.Row, "Quantity"].ToString());
 				if (_GridInput[e.Row, "ConverRate"] != null)
 					TempDouble_ConverRate = decimal.Parse(_GridInput[e.Row, "ConverRate"].ToString());

@@ -255,6 +255,7 @@ namespace ZENLEREX.Client.Cg
 					if (QueryCondition != null)
 						QueryOperation();
 				}
+				_Cg_QuoteQc.Dispose();
 			}
 			else
 			{
@@ -327,7 +328,7 @@ namespace ZENLEREX.Client.Cg
 				case Keys.F:
 					if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
 					{
-						if (BrowseButton.Enabled)
+						if (QueryButton.Enabled)
 							QueryButtonOperation(true);
 					}
 					break;

@@ -74,6 +74,10 @@ public class LineTests
 			Ui.Cell(g, 1, "AssiQuantity", "0");
 			Assert.Null(g[1, "Quantity"]);
 			Assert.Null(g[1, "InTaxMoneyYb"]);
+			g[1, "IsFloat"] = true;
+			Ui.Cell(g, 1, "AssiQuantity", "0");
+			Assert.Null(g[1, "Quantity"]);
+			Assert.Null(g[1, "PriceYb"]);
 		});
 	}
 
