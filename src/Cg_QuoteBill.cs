@@ -1334,7 +1334,7 @@ namespace ZENLEREX.Client.Cg
 					if (_GridInput[e.Row, "InTaxMoneyYb"] != null)
 						_GridInput[e.Row, "MoneyYb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[e.Row, "InTaxMoneyYb"].ToString()) / (1 + TempDouble));
 
-					if (_GridInput[e.Row, "MoneyYb"] != null && _GridInput[e.Row, "Quantity"] != null)
+					if (_GridInput[e.Row, "MoneyYb"] != null && TempDouble_Quantity != 0)
 						_GridInput[e.Row, "PriceYb"] = CommonFunction.UnitPriceDeci(decimal.Parse(_GridInput[e.Row, "MoneyYb"].ToString()) / TempDouble_Quantity);
 
 					if (_GridInput[e.Row, "InTaxMoneyYb"] != null && _GridInput[e.Row, "MoneyYb"] != null)
@@ -1468,12 +1468,12 @@ namespace ZENLEREX.Client.Cg
 				}
 
 				//本币单价
-				if (_GridInput[IntRow, "MoneyBb"] != null && _GridInput[IntRow, "Quantity"] != null)
+				if (_GridInput[IntRow, "MoneyBb"] != null && _GridInput[IntRow, "Quantity"] != null && decimal.Parse(_GridInput[IntRow, "Quantity"].ToString()) != 0)
 				{
 					_GridInput[IntRow, "PriceBb"] = CommonFunction.UnitPriceDeci(decimal.Parse(_GridInput[IntRow, "MoneyBb"].ToString()) / decimal.Parse(_GridInput[IntRow, "Quantity"].ToString()));
 				}
 				//含税本币单价
-				if (_GridInput[IntRow, "InTaxMoneyBb"] != null && _GridInput[IntRow, "Quantity"] != null)
+				if (_GridInput[IntRow, "InTaxMoneyBb"] != null && _GridInput[IntRow, "Quantity"] != null && decimal.Parse(_GridInput[IntRow, "Quantity"].ToString()) != 0)
 				{
 					_GridInput[IntRow, "InTaxPriceBb"] = CommonFunction.UnitPriceDeci(decimal.Parse(_GridInput[IntRow, "InTaxMoneyBb"].ToString()) / decimal.Parse(_GridInput[IntRow, "Quantity"].ToString()));
 				}

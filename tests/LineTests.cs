@@ -44,6 +44,11 @@ public class LineTests
 			Assert.Equal(193.16m, g[1, "MoneyYb"]);
 			Assert.Equal(32.84m, g[1, "TaxMoneyYb"]);
 			Assert.Contains("本币含税金额: 1582.00", g.SumLabel.Text);
+			Ui.Cell(g, 1, "Quantity", "0");
+			Ui.Cell(g, 1, "InTaxMoneyYb", "113");
+			Ui.Cell(g, 1, "TaxRate", "0.13");
+			Assert.Equal(100.00m, g[1, "MoneyYb"]);
+			Assert.Null(g[1, "PriceYb"]);
 			Ui.Cell(g, 2, "InTaxPriceYb", "5");
 			Ui.Cell(g, 2, "Quantity", "2");
 			Assert.Null(g[2, "InTaxMoneyYb"]);
