@@ -968,57 +968,57 @@ namespace ZENLEREX.Client.Cg
 			ZENLEREX.Win.UserControl.GridInput _GridInput = (ZENLEREX.Win.UserControl.GridInput)sender;
 			// The header row and column 0 have no edit rules.
 			if (_GridInput.Row <= 0 || _GridInput.Col <= 0) return;
-			string temp = _GridInput.Cols[_GridInput.Col].Name.Trim();
+			string ColumnName = _GridInput.Cols[_GridInput.Col].Name.Trim();
 
 			// The secondary quantity is editable only when the row has a secondary unit. Package
 			// and grade columns open only when their manage flag parses as true.
-			if (temp == "AssiQuantity")			//辅计量单位
+			if (ColumnName == "AssiQuantity")			//辅计量单位
 			{
 				if (_GridInput[_GridInput.Row, "AssiUnitname"] != null && _GridInput[_GridInput.Row, "AssiUnitname"].ToString().Trim() != "")
 				{
-					_GridInput.Cols[temp].AllowEditing = true;
+					_GridInput.Cols[ColumnName].AllowEditing = true;
 				}
 				else
 				{
-					_GridInput.Cols[temp].AllowEditing = false;
+					_GridInput.Cols[ColumnName].AllowEditing = false;
 				}
 			}
 			//包装规格
-			else if (temp == "PackageCode" || temp == "PackageName")			
+			else if (ColumnName == "PackageCode" || ColumnName == "PackageName")			
 			{
 				if (_GridInput[_GridInput.Row, "IsPackageManage"] != null && _GridInput[_GridInput.Row, "IsPackageManage"].ToString().Trim() != "" )
 				{
 					if (bool.Parse(_GridInput[_GridInput.Row, "IsPackageManage"].ToString().Trim()))
 					{
-						_GridInput.Cols[temp].AllowEditing = true;
+						_GridInput.Cols[ColumnName].AllowEditing = true;
 					}
 					else
 					{
-						_GridInput.Cols[temp].AllowEditing = false;
+						_GridInput.Cols[ColumnName].AllowEditing = false;
 					}
 				}
 				else
 				{
-					_GridInput.Cols[temp].AllowEditing = false;
+					_GridInput.Cols[ColumnName].AllowEditing = false;
 				}
 			}
 			//等级
-			else if(temp == "GradeCode" || temp == "GradeName")	
+			else if(ColumnName == "GradeCode" || ColumnName == "GradeName")	
 			{
 				if (_GridInput[_GridInput.Row, "IsGradeManage"] != null && _GridInput[_GridInput.Row, "IsGradeManage"].ToString().Trim() != "" )
 				{
 					if (bool.Parse(_GridInput[_GridInput.Row, "IsGradeManage"].ToString().Trim()))
 					{
-						_GridInput.Cols[temp].AllowEditing = true;
+						_GridInput.Cols[ColumnName].AllowEditing = true;
 					}
 					else
 					{
-						_GridInput.Cols[temp].AllowEditing = false;
+						_GridInput.Cols[ColumnName].AllowEditing = false;
 					}
 				}
 				else
 				{
-					_GridInput.Cols[temp].AllowEditing = false;
+					_GridInput.Cols[ColumnName].AllowEditing = false;
 				}
 			}
 		}
@@ -1087,8 +1087,8 @@ namespace ZENLEREX.Client.Cg
 			// Row numbers in messages count from 1 after the fixed header rows.
 			string LineRow = "第(" + System.Convert.ToString(iRow - _GridInput.Rows.Fixed + 1).Trim() + ")行,";
 
-			decimal TempDouble4 = new decimal(0);
-			decimal TempDouble8 = new decimal(0);
+			decimal TempDouble_BeginOrderQuan = new decimal(0);
+			decimal TempDouble_EndOrderQuan = new decimal(0);
 
 			// The quantity range is checked only when both range columns are visible. At least one
 			// end must be nonzero, and when both are set, the start may not exceed the end. A zero
@@ -1105,7 +1105,7 @@ namespace ZENLEREX.Client.Cg
 					_GridInput.Select(iRow,_GridInput.Cols["BeginOrderQuan"].Index);
 					// Sends a space after selecting the cell, so the grid opens the editor on the
 					// field that failed.
-					System.Windows.Forms.SendKeys.Send(" ".ToString());
+					System.Windows.Forms.SendKeys.Send(" ");
 					return false;
 				}
 				else if (_GridInput[iRow, "BeginOrderQuan"] != null && 
@@ -1113,14 +1113,14 @@ namespace ZENLEREX.Client.Cg
 					_GridInput[iRow, "EndOrderQuan"] != null && 
 					decimal.Parse(_GridInput[iRow, "EndOrderQuan"].ToString()) != 0) 
 				{
-					TempDouble4 = decimal.Parse(_GridInput[iRow, "BeginOrderQuan"].ToString());
-					TempDouble8 = decimal.Parse(_GridInput[iRow, "EndOrderQuan"].ToString());
-					if (TempDouble8 < TempDouble4)
+					TempDouble_BeginOrderQuan = decimal.Parse(_GridInput[iRow, "BeginOrderQuan"].ToString());
+					TempDouble_EndOrderQuan = decimal.Parse(_GridInput[iRow, "EndOrderQuan"].ToString());
+					if (TempDouble_EndOrderQuan < TempDouble_BeginOrderQuan)
 					{
 						MessageWindow.Show(LineRow + "\"订货量(起)\"不能大于\"订货量(止)\"！",StaticVariable.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Error);
 						_GridInput.Focus();
 						_GridInput.Select(iRow,_GridInput.Cols["BeginOrderQuan"].Index);
-						System.Windows.Forms.SendKeys.Send(" ".ToString());
+						System.Windows.Forms.SendKeys.Send(" ");
 						return false;
 					}
 				}
@@ -1142,14 +1142,14 @@ namespace ZENLEREX.Client.Cg
 			//表格
 			ZENLEREX.Win.UserControl.GridInput _GridInput = (ZENLEREX.Win.UserControl.GridInput)sender;
 			//局部变量
-			decimal TempDouble = new decimal(0);
+			decimal TempDouble_TaxRate = new decimal(0);
 			decimal TempDouble_ConverRate = new decimal(0);
 			decimal TempDouble_Quantity = new decimal(0);
 			decimal TempDouble_AssiQuantity = new decimal(0);
 			decimal TempDouble_InTaxPriceYb = new decimal(0);
 			decimal TempDouble_InTaxMoney = new decimal(0);
 			decimal TempDouble_AccRate = new decimal(0);
-			bool booTemp = false;
+			bool booIsFloat = false;
 
 			if (_GridInput[e.Row, "ConverRate"] != null)
 				TempDouble_ConverRate = decimal.Parse(_GridInput[e.Row, "ConverRate"].ToString());
@@ -1167,7 +1167,7 @@ namespace ZENLEREX.Client.Cg
 			if (e.ColumnName == "Quantity")
 			{
 				if (_GridInput[e.Row, "TaxRate"] != null)
-					TempDouble = decimal.Parse(_GridInput[e.Row, "TaxRate"].ToString());
+					TempDouble_TaxRate = decimal.Parse(_GridInput[e.Row, "TaxRate"].ToString());
 
 				if (_GridInput[e.Row, "InTaxPriceYb"] != null)
 					TempDouble_InTaxPriceYb = decimal.Parse(_GridInput[e.Row, "InTaxPriceYb"].ToString());
@@ -1200,7 +1200,7 @@ namespace ZENLEREX.Client.Cg
 						_GridInput[e.Row, "InTaxMoneyYb"] = CommonFunction.MoneyDeci(TempDouble_InTaxPriceYb * TempDouble_Quantity);
 
 					if (_GridInput[e.Row, "InTaxMoneyYb"] != null)
-						_GridInput[e.Row, "MoneyYb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[e.Row, "InTaxMoneyYb"].ToString()) / (1 + TempDouble));
+						_GridInput[e.Row, "MoneyYb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[e.Row, "InTaxMoneyYb"].ToString()) / (1 + TempDouble_TaxRate));
 
 					if (_GridInput[e.Row, "MoneyYb"] != null && _GridInput[e.Row, "Quantity"] != null)
 						_GridInput[e.Row, "PriceYb"] = CommonFunction.UnitPriceDeci(decimal.Parse(_GridInput[e.Row, "MoneyYb"].ToString()) / TempDouble_Quantity);
@@ -1221,7 +1221,7 @@ namespace ZENLEREX.Client.Cg
 			else if (e.ColumnName == "AssiQuantity")
 			{
 				if (_GridInput[e.Row, "TaxRate"] != null)
-					TempDouble = decimal.Parse(_GridInput[e.Row, "TaxRate"].ToString());
+					TempDouble_TaxRate = decimal.Parse(_GridInput[e.Row, "TaxRate"].ToString());
 
 				if (_GridInput[e.Row, "InTaxPriceYb"] != null)
 					TempDouble_InTaxPriceYb = decimal.Parse(_GridInput[e.Row, "InTaxPriceYb"].ToString());
@@ -1230,7 +1230,7 @@ namespace ZENLEREX.Client.Cg
 					TempDouble_Quantity = decimal.Parse(_GridInput[e.Row, "Quantity"].ToString());
 
 				if (_GridInput[e.Row, "IsFloat"] != null)
-					booTemp = bool.Parse(_GridInput[e.Row, "IsFloat"].ToString());
+					booIsFloat = bool.Parse(_GridInput[e.Row, "IsFloat"].ToString());
 
 				if (_GridInput[e.Row, "AssiQuantity"] != null)
 					TempDouble_AssiQuantity = decimal.Parse(_GridInput[e.Row, "AssiQuantity"].ToString());
@@ -1240,7 +1240,7 @@ namespace ZENLEREX.Client.Cg
 				// with a quantity goes on and keeps what it can.
 				if (TempDouble_ConverRate == 0 || TempDouble_AssiQuantity == 0)
 				{
-					if (!booTemp || TempDouble_Quantity == 0)
+					if (!booIsFloat || TempDouble_Quantity == 0)
 					{
 						_GridInput[e.Row, "Quantity"] = null;
 						_GridInput[e.Row, "AssiQuantity"] = null;
@@ -1255,7 +1255,7 @@ namespace ZENLEREX.Client.Cg
 				// With a floating unit, a quantity already entered is kept, and the conversion
 				// rate is worked out again from it. For example, 12 / 4 = 3. Only an empty
 				// quantity is rebuilt from the secondary quantity.
-				if (booTemp)
+				if (booIsFloat)
 				{
 					if (_GridInput[e.Row, "Quantity"] != null)
 						TempDouble_Quantity = decimal.Parse(_GridInput[e.Row, "Quantity"].ToString());
@@ -1280,7 +1280,7 @@ namespace ZENLEREX.Client.Cg
 					_GridInput[e.Row, "InTaxMoneyYb"] = CommonFunction.MoneyDeci(TempDouble_InTaxPriceYb * TempDouble_Quantity);
 
 				if (_GridInput[e.Row, "InTaxMoneyYb"] != null)
-					_GridInput[e.Row, "MoneyYb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[e.Row, "InTaxMoneyYb"].ToString()) / (1 + TempDouble));
+					_GridInput[e.Row, "MoneyYb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[e.Row, "InTaxMoneyYb"].ToString()) / (1 + TempDouble_TaxRate));
 
 				if (_GridInput[e.Row, "MoneyYb"] != null && _GridInput[e.Row, "Quantity"] != null)
 					_GridInput[e.Row, "PriceYb"] = CommonFunction.UnitPriceDeci(decimal.Parse(_GridInput[e.Row, "MoneyYb"].ToString()) / TempDouble_Quantity);
@@ -1319,7 +1319,7 @@ namespace ZENLEREX.Client.Cg
 			else if (e.ColumnName == "TaxRate")
 			{
 				if (_GridInput[e.Row, "TaxRate"] != null)
-					TempDouble = decimal.Parse(_GridInput[e.Row, "TaxRate"].ToString());
+					TempDouble_TaxRate = decimal.Parse(_GridInput[e.Row, "TaxRate"].ToString());
 
 				if (_GridInput[e.Row, "InTaxPriceYb"] != null)
 					TempDouble_InTaxPriceYb = decimal.Parse(_GridInput[e.Row, "InTaxPriceYb"].ToString());
@@ -1332,7 +1332,7 @@ namespace ZENLEREX.Client.Cg
 				if (_GridInput[e.Row, "InTaxMoneyYb"] != null)
 				{
 					if (_GridInput[e.Row, "InTaxMoneyYb"] != null)
-						_GridInput[e.Row, "MoneyYb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[e.Row, "InTaxMoneyYb"].ToString()) / (1 + TempDouble));
+						_GridInput[e.Row, "MoneyYb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[e.Row, "InTaxMoneyYb"].ToString()) / (1 + TempDouble_TaxRate));
 
 					if (_GridInput[e.Row, "MoneyYb"] != null && TempDouble_Quantity != 0)
 						_GridInput[e.Row, "PriceYb"] = CommonFunction.UnitPriceDeci(decimal.Parse(_GridInput[e.Row, "MoneyYb"].ToString()) / TempDouble_Quantity);
@@ -1353,7 +1353,7 @@ namespace ZENLEREX.Client.Cg
 			else if (e.ColumnName == "InTaxPriceYb")
 			{
 				if (_GridInput[e.Row, "TaxRate"] != null)
-					TempDouble = decimal.Parse(_GridInput[e.Row, "TaxRate"].ToString());
+					TempDouble_TaxRate = decimal.Parse(_GridInput[e.Row, "TaxRate"].ToString());
 
 				if (_GridInput[e.Row, "InTaxPriceYb"] != null)
 					TempDouble_InTaxPriceYb = decimal.Parse(_GridInput[e.Row, "InTaxPriceYb"].ToString());
@@ -1374,7 +1374,7 @@ namespace ZENLEREX.Client.Cg
 						_GridInput[e.Row, "InTaxMoneyYb"] = CommonFunction.MoneyDeci(TempDouble_InTaxPriceYb * TempDouble_Quantity);
 
 					if (_GridInput[e.Row, "InTaxMoneyYb"] != null)
-						_GridInput[e.Row, "MoneyYb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[e.Row, "InTaxMoneyYb"].ToString()) / (1 + TempDouble));
+						_GridInput[e.Row, "MoneyYb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[e.Row, "InTaxMoneyYb"].ToString()) / (1 + TempDouble_TaxRate));
 
 					if (_GridInput[e.Row, "MoneyYb"] != null && _GridInput[e.Row, "Quantity"] != null)
 						_GridInput[e.Row, "PriceYb"] = CommonFunction.UnitPriceDeci(decimal.Parse(_GridInput[e.Row, "MoneyYb"].ToString()) / TempDouble_Quantity);
@@ -1390,7 +1390,7 @@ namespace ZENLEREX.Client.Cg
 			else if (e.ColumnName == "InTaxMoneyYb")
 			{
 				if (_GridInput[e.Row, "TaxRate"] != null)
-					TempDouble = decimal.Parse(_GridInput[e.Row, "TaxRate"].ToString());
+					TempDouble_TaxRate = decimal.Parse(_GridInput[e.Row, "TaxRate"].ToString());
 
 				if (_GridInput[e.Row, "Quantity"] != null)
 					TempDouble_Quantity = decimal.Parse(_GridInput[e.Row, "Quantity"].ToString());
@@ -1415,7 +1415,7 @@ namespace ZENLEREX.Client.Cg
 						_GridInput[e.Row, "InTaxPriceYb"] = CommonFunction.UnitPriceDeci(decimal.Parse(_GridInput[e.Row, "InTaxMoneyYb"].ToString()) / TempDouble_Quantity);
 
 					if (_GridInput[e.Row, "InTaxMoneyYb"] != null)
-						_GridInput[e.Row, "MoneyYb"] = CommonFunction.MoneyDeci(TempDouble_InTaxMoney / (1 + TempDouble));
+						_GridInput[e.Row, "MoneyYb"] = CommonFunction.MoneyDeci(TempDouble_InTaxMoney / (1 + TempDouble_TaxRate));
 
 					if (_GridInput[e.Row, "MoneyYb"] != null && _GridInput[e.Row, "Quantity"] != null)
 						_GridInput[e.Row, "PriceYb"] = CommonFunction.UnitPriceDeci(decimal.Parse(_GridInput[e.Row, "MoneyYb"].ToString()) / TempDouble_Quantity);
@@ -1438,11 +1438,11 @@ namespace ZENLEREX.Client.Cg
 		/// <param name="IntRow">行号</param>
 		private void GridChangeFor(ZENLEREX.Win.UserControl.GridInput _GridInput, int IntRow)
 		{
-			if (this.FindControl("AccRate").Text.ToString().Trim() != "null" && this.FindControl("AccRate").Text.ToString().Trim() != "")
+			if (this.FindControl("AccRate").Text.Trim() != "null" && this.FindControl("AccRate").Text.Trim() != "")
 			{
 				if (_GridInput[IntRow, "InTaxMoneyYb"] != null)
 				{
-					_GridInput[IntRow, "InTaxMoneyBb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[IntRow, "InTaxMoneyYb"].ToString()) * decimal.Parse(this.FindControl("AccRate").Text.ToString().Trim()));
+					_GridInput[IntRow, "InTaxMoneyBb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[IntRow, "InTaxMoneyYb"].ToString()) * decimal.Parse(this.FindControl("AccRate").Text.Trim()));
 				}
 				else
 				{
@@ -1451,7 +1451,7 @@ namespace ZENLEREX.Client.Cg
 
 				if (_GridInput[IntRow, "MoneyYb"] != null)
 				{
-					_GridInput[IntRow, "MoneyBb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[IntRow, "MoneyYb"].ToString()) * decimal.Parse(this.FindControl("AccRate").Text.ToString().Trim()));
+					_GridInput[IntRow, "MoneyBb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[IntRow, "MoneyYb"].ToString()) * decimal.Parse(this.FindControl("AccRate").Text.Trim()));
 				}
 				else
 				{
@@ -1495,10 +1495,10 @@ namespace ZENLEREX.Client.Cg
 		/// </summary>
 		/// <param name="_GridInput">表格</param>
 		/// <param name="IntRow">行号</param>
-		/// <param name="DecTemp">数量</param>
-		private void GridChangePrice(ZENLEREX.Win.UserControl.GridInput _GridInput,int IntRow,decimal DecTemp)
+		/// <param name="Quantity">数量</param>
+		private void GridChangePrice(ZENLEREX.Win.UserControl.GridInput _GridInput,int IntRow,decimal Quantity)
 		{
-			decimal TempDecimal = new decimal(0);
+			decimal InTaxPriceTemp = new decimal(0);
 			decimal TaxRateTemp = new decimal(0);
 			decimal QuantityTemp = new decimal(0);
 
@@ -1510,15 +1510,15 @@ namespace ZENLEREX.Client.Cg
 
 			if (_GridInput[IntRow, "InTaxPriceYb"] != null && decimal.Parse(_GridInput[IntRow, "InTaxPriceYb"].ToString()) != 0)
 			{
-				TempDecimal = decimal.Parse(_GridInput[IntRow, "InTaxPriceYb"].ToString());
+				InTaxPriceTemp = decimal.Parse(_GridInput[IntRow, "InTaxPriceYb"].ToString());
 			}
 			else if (_GridInput[IntRow, "InTaxMoneyYb"] != null && QuantityTemp != 0)
 			{
-				TempDecimal = CommonFunction.UnitPriceDeci(decimal.Parse(_GridInput[IntRow, "InTaxMoneyYb"].ToString()) / QuantityTemp);
-				_GridInput[IntRow, "InTaxPriceYb"] = TempDecimal;
+				InTaxPriceTemp = CommonFunction.UnitPriceDeci(decimal.Parse(_GridInput[IntRow, "InTaxMoneyYb"].ToString()) / QuantityTemp);
+				_GridInput[IntRow, "InTaxPriceYb"] = InTaxPriceTemp;
 			}
 
-			if (DecTemp == 0)
+			if (Quantity == 0)
 			{
 				_GridInput[IntRow, "MoneyYb"] = null;
 				_GridInput[IntRow, "InTaxMoneyYb"] = null;
@@ -1530,7 +1530,7 @@ namespace ZENLEREX.Client.Cg
 				if (_GridInput[IntRow, "Quantity"] != null)
 				{
 					if (_GridInput[IntRow, "InTaxPriceYb"] != null)
-						_GridInput[IntRow, "InTaxMoneyYb"] = CommonFunction.MoneyDeci(TempDecimal * QuantityTemp);
+						_GridInput[IntRow, "InTaxMoneyYb"] = CommonFunction.MoneyDeci(InTaxPriceTemp * QuantityTemp);
 
 					if (_GridInput[IntRow, "InTaxMoneyYb"] != null)
 						_GridInput[IntRow, "MoneyYb"] = CommonFunction.MoneyDeci(decimal.Parse(_GridInput[IntRow, "InTaxMoneyYb"].ToString()) / (1 + TaxRateTemp));
@@ -1560,7 +1560,7 @@ namespace ZENLEREX.Client.Cg
 			// the fixed rows through AvailabilityDataRows.
 			ZENLEREX.Win.UserControl.GridInput _GridInput=(ZENLEREX.Win.UserControl.GridInput)this.FindControl("Grid");
 			//外币对照码
-			if(_MyInputText.Name==this.FindControl("ForeignCurrCode").Name.ToString().Trim())
+			if(_MyInputText.Name==this.FindControl("ForeignCurrCode").Name.Trim())
 			{
 				//汇率控件状态
 				this.ControlAccRate();
@@ -1572,7 +1572,7 @@ namespace ZENLEREX.Client.Cg
 
 			}
 			//汇率改变
-			if (_MyInputText.Name == this.FindControl("AccRate").Name.ToString().Trim())
+			if (_MyInputText.Name == this.FindControl("AccRate").Name.Trim())
 			{
 				for (int IntRow = _GridInput.Rows.Fixed; IntRow < _GridInput.AvailabilityDataRows + _GridInput.Rows.Fixed; IntRow++)
 				{
