@@ -376,9 +376,7 @@ namespace ZENLEREX.Client.Cg
 			// before the insert.
 			if (this.OperationState == 0)
 			{
-				bool bFlag = this.ValidateQuoteBill();
-
-				if (bFlag)
+				if (this.ValidateQuoteBill())
 				{
 					dr=MessageWindow.Show("当前供应商已对此询价单做过报价,是否关闭相应的报价单？",StaticVariable.MessageBoxTitle,MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 					if (dr == DialogResult.Yes)
@@ -644,11 +642,6 @@ namespace ZENLEREX.Client.Cg
 		#region 针对报价明细进行修改操作
 		private bool CloseQuoteBillOperation()
 		{
-			//供应商对照码
-			string SupplierCode = this.FindControl("SupplierCode").Text.Trim();
-			//询价单编码
-			string AskPriceCode = this.FindControl("AskPriceCode").Text.Trim();
-
 			DataTable QueryData = new DataTable("QueryCondition");
 			QueryData.Columns.Add("Name");
 			QueryData.Columns.Add("Value");
